@@ -412,9 +412,11 @@ namespace DALVIREN.EPC.Api
 			valueList.Add(CPI_VAR);
 			valueList.Add(ITIP_110);
 			valueList.Add(ITIP_212);
+			valueList.Add(CPI_PLUS);
 			valueList.Add(GRAI_PLUS);
 			valueList.Add(SGLN_PLUS);
 			valueList.Add(ITIP_PLUS);
+			valueList.Add(GSRN_PLUS);
 			valueList.Add(GSRNP_PLUS);
 			valueList.Add(GDTI_PLUS);
 			valueList.Add(SGTIN_PLUS);

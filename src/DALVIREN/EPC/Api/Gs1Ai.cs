@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using DALVIREN.EPC.Section17;
 using DALVIREN.EPC.Section17.idtable;
-using DALVIREN.EPC.CommonEpc;
 
 namespace DALVIREN.EPC.Api
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DALVIREN.EPC.CommonEpc;
 using System.Xml;
 
 namespace DALVIREN.EPC.Api

@@ -4,6 +4,7 @@ using System.Text;
 
 using com.dalviren.java.lang;
 using DALVIREN.EPC.Api;
+using Util = com.dalviren.java.lang.Util;
 
 namespace DALVIREN.EPC.Common
 {
