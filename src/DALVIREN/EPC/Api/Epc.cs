@@ -34,8 +34,19 @@ namespace DALVIREN.EPC.Api
 			{
 				throw new EpcException(schemeName + " is not a known EPC scheme", "Epc.1", schemeName);
 			}
-			// Throws EpcException when the URI can't be represented in its scheme.
-			t.ValidatePureIdentityUri(epcUri);
+			try
+			{
+				t.ValidatePureIdentityUri(epcUri);
+			}
+			catch (EpcException)
+			{
+				throw;
+			}
+			catch (EpcLibException e)
+			{
+				// The URI can't be represented in its scheme.
+				throw new EpcException(e);
+			}
 			return new Epc(epcUri, scheme);
 		}
 
