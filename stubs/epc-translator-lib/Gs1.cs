@@ -204,19 +204,7 @@ namespace EpcTranslatorStandIn
 
         private static string PercentEncode(string value)
         {
-            StringBuilder sb = new StringBuilder();
-            foreach (char c in value)
-            {
-                if ("!\"%&'()*+,/:;<=>?".IndexOf(c) >= 0)
-                {
-                    sb.Append('%').Append(((int)c).ToString("X2"));
-                }
-                else
-                {
-                    sb.Append(c);
-                }
-            }
-            return sb.ToString();
+            return Tds.Escape(value, "!\"%&'()*+,/:;<=>?");
         }
 
         /// <summary>

@@ -48,7 +48,6 @@ namespace EpcTranslatorStandIn
         /// </summary>
         private static readonly int[] IntegerBits = { 4, 7, 10, 14, 17, 20, 24, 27, 30, 34, 37, 40, 44, 47, 50, 54, 57, 60, 64, 67 };
 
-        private const string Set82 = "!\"%&'()*+,-./0123456789:;<=>?ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
         private const string FileSafe = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-_";
         private const string Code40 = "\0ABCDEFGHIJKLMNOPQRSTUVWXYZ-.:0123456789";
 
@@ -389,7 +388,7 @@ namespace EpcTranslatorStandIn
         /// </summary>
         private static int Bits(int indicator, string value)
         {
-            string[] alphabets = { "0123456789", "0123456789ABCDEF", "0123456789abcdef", FileSafe, Set82, Code40.Substring(1) };
+            string[] alphabets = { "0123456789", "0123456789ABCDEF", "0123456789abcdef", FileSafe, Tds.Set82, Code40.Substring(1) };
             foreach (char c in value)
             {
                 if (alphabets[indicator].IndexOf(c) < 0)

@@ -275,7 +275,7 @@ namespace EpcTranslatorStandIn
     /// </summary>
     internal static class Tds
     {
-        private const string Set82 = "!\"%&'()*+,-./0123456789:;<=>?ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
+        public const string Set82 = "!\"%&'()*+,-./0123456789:;<=>?ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
         private const string CageChars = "0123456789ABCDEFGHJKLMNPQRSTUVWXYZ";
         private const string AdiChars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-/";
         private const string CpiChars = "#-/0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
@@ -601,12 +601,15 @@ namespace EpcTranslatorStandIn
 
         // --- URIs ---
 
-        private static string Escape(string component)
+        /// <summary>
+        /// Writes each of the special characters as %XX.
+        /// </summary>
+        public static string Escape(string component, string special)
         {
             StringBuilder sb = new StringBuilder();
             foreach (char c in component)
             {
-                if ("\"%&/<>?#".IndexOf(c) >= 0)
+                if (special.IndexOf(c) >= 0)
                 {
                     sb.Append('%').Append(((int)c).ToString("X2"));
                 }
@@ -650,7 +653,7 @@ namespace EpcTranslatorStandIn
             string[] escaped = new string[epc.Components.Length];
             for (int i = 0; i < escaped.Length; i++)
             {
-                escaped[i] = Escape(epc.Components[i]);
+                escaped[i] = Escape(epc.Components[i], "\"%&/<>?#");
             }
             return string.Join(".", escaped);
         }

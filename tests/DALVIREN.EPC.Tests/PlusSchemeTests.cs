@@ -21,6 +21,13 @@ namespace DALVIREN.EPC.Tests
         }
 
         [Fact]
+        public void CpiPlusAndGsrnPlusTagsHaveTheirScheme()
+        {
+            Assert.Same(EpcTagScheme.CPI_PLUS, RfidBank01.FromEpcHex("F0395211415E87A145BAFB4D19A8C0E4").EpcTagScheme);
+            Assert.Same(EpcTagScheme.GSRN_PLUS, RfidBank01.FromEpcHex("F43952114112345678906000").EpcTagScheme);
+        }
+
+        [Fact]
         public void TheEncodingPicksTheSerialMethod()
         {
             string ascii = Gs1EpcLib.EpcGs1ElementStringToHex(ElementString, Gs1EpcLib.TagSchemes.SGTIN_PLUS, 3, Gs1EpcLib.Encodings.ASCII);
