@@ -23,6 +23,10 @@ namespace EpcTranslatorStandIn
             StringBuilder sb = new StringBuilder();
             foreach (char c in hex)
             {
+                if (!Uri.IsHexDigit(c))
+                {
+                    throw new TdsError(TdsError.Syntax);
+                }
                 int v = Convert.ToInt32(c.ToString(), 16);
                 sb.Append(Convert.ToString(v, 2).PadLeft(4, '0'));
             }
