@@ -254,7 +254,7 @@ namespace EpcTranslatorStandIn
 
         public int FilterLimit
         {
-            get { return Name == "usdod-96" ? 16 : Name == "adi-var" ? 64 : Name == "gid-96" ? 1 : 8; }
+            get { return Name == "usdod-96" ? 16 : Name == "adi-var" ? 64 : 8; }
         }
     }
 
@@ -452,7 +452,8 @@ namespace EpcTranslatorStandIn
             {
                 return Plus.Encode(epc);
             }
-            if (epc.Filter < 0 || epc.Filter >= s.FilterLimit)
+            // GID-96 has no filter: the one given with a pure identity URI is not used.
+            if (s.Name != "gid-96" && (epc.Filter < 0 || epc.Filter >= s.FilterLimit))
             {
                 throw new TdsError(TdsError.InvalidFilter);
             }
