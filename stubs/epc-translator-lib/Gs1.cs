@@ -537,9 +537,7 @@ namespace EpcTranslatorStandIn
                 }
                 if (s.Plus)
                 {
-                    Epc plus = new Epc { Scheme = s, Filter = filter, Ais = ais, Encoding = encoding };
-                    Plus.Encode(plus);
-                    return plus;
+                    return new Epc { Scheme = s, Filter = filter, Ais = ais, Encoding = encoding };
                 }
                 candidates = new List<Scheme> { s };
             }
@@ -547,7 +545,7 @@ namespace EpcTranslatorStandIn
             {
                 candidates = Scheme.ForEpcName(epcName, false);
             }
-            return Tds.Canonical(candidates, filter, KeyToComponents(epcName, ais, gcpLength), null);
+            return Tds.Canonical(candidates, filter, KeyToComponents(epcName, ais, gcpLength));
         }
     }
 }

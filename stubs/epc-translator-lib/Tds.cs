@@ -725,19 +725,19 @@ namespace EpcTranslatorStandIn
                 }
                 candidates = new List<Scheme> { s };
             }
-            return Canonical(candidates, filter, comps, null);
+            return Canonical(candidates, filter, comps);
         }
 
         /// <summary>
         /// The first of the candidate schemes that can carry the EPC; the error of the last one
         /// tried when none can.
         /// </summary>
-        public static Epc Canonical(List<Scheme> candidates, int filter, string[] comps, List<KeyValuePair<string, string>> ais)
+        public static Epc Canonical(List<Scheme> candidates, int filter, string[] comps)
         {
             TdsError last = null;
             foreach (Scheme s in candidates)
             {
-                Epc epc = new Epc { Scheme = s, Filter = filter, Components = comps, Ais = ais };
+                Epc epc = new Epc { Scheme = s, Filter = filter, Components = comps };
                 try
                 {
                     Encode(epc);
