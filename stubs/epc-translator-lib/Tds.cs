@@ -33,11 +33,6 @@ namespace EpcTranslatorStandIn
     {
         private readonly StringBuilder M_bits = new StringBuilder();
 
-        public int Length
-        {
-            get { return M_bits.Length; }
-        }
-
         public void Add(BigInteger value, int width)
         {
             if (value.Sign < 0 || value >= BigInteger.One << width)
