@@ -397,6 +397,13 @@ namespace EpcTranslatorStandIn
             return Text(() => Gs1.ToBarcodeString(Gs1.ToAis(Tds.ParseUri(u, -1, 0))), length, buffer);
         }
 
+        [UnmanagedCallersOnly(EntryPoint = "epc_epcTagUriToGs1ElementString")]
+        public static int EpcTagUriToGs1ElementString(byte* uri, int length, byte* buffer)
+        {
+            string u = In(uri);
+            return Text(() => Gs1.ToElementString(Gs1.ToAis(TagUri(u))), length, buffer);
+        }
+
         [UnmanagedCallersOnly(EntryPoint = "epc_gs1ElementStringToEpcUri")]
         public static int Gs1ElementStringToEpcUri(byte* elementString, int gcpLength, int length, byte* buffer)
         {

@@ -44,9 +44,12 @@ namespace DALVIREN.EPC.Tests
             Assert.Equal(ElementString, Gs1EpcLib.EpcEpcUriToGs1ElementString(EpcUri));
             Assert.Equal(Barcode, Gs1EpcLib.EpcEpcUriToBarcodeString(EpcUri));
             Assert.Equal(ElementString, Gs1EpcLib.EpcEpcTagUriToGs1ElementString(TagUri));
+            Assert.Throws<EpcLibException>(() => Gs1EpcLib.EpcEpcTagUriToGs1ElementString(EpcUri));
             Assert.Equal(EpcUri, Gs1EpcLib.EpcGs1ElementStringToEpcUri(ElementString, 7));
             Assert.Equal(TagUri, Gs1EpcLib.EpcGs1ElementStringToEpcTagUri(ElementString, "sgtin-96", 3, 7));
             Assert.Equal(DigitalLink, Gs1EpcLib.EpcGs1ElementStringToDigitalLink(ElementString));
+            Assert.Equal("https://id.gs1.org/01/80614141123458/21/a%2Fb%2Fc%2Fd%2Fe%2Ff%2Fg%2Fh%2Fi%2Fj%2F?10=a%2Fb%2Fc%2Fd%2Fe%2Ff%2Fg%2Fh%2Fi%2Fj%2F",
+                Gs1EpcLib.EpcGs1ElementStringToDigitalLink("(01)80614141123458(10)a/b/c/d/e/f/g/h/i/j/(21)a/b/c/d/e/f/g/h/i/j/"));
             Assert.Equal(ElementString, Gs1EpcLib.EpcDigitalLinkToGs1ElementString(DigitalLink));
         }
 

@@ -1222,7 +1222,7 @@ namespace DALVIREN.EPC.Api
             // 255-byte buffer for the element string result. The literal length passed on the next
             // line must stay equal to it.
             byte[] elementString = new byte[255];
-            epcLibRtn = epc_epcUriToGs1ElementString(uri, 255, elementString);
+            epcLibRtn = epc_epcTagUriToGs1ElementString(uri, 255, elementString);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
@@ -1275,10 +1275,10 @@ namespace DALVIREN.EPC.Api
         public static string EpcGs1ElementStringToDigitalLink(string elementString)
         {
             int epcLibRtn;
-            // The Digital Link result goes into a max_uri_hex_bytes buffer, and that same value is
-            // passed as its length. The output has to fit within 124 bytes, terminator included.
-            byte[] uri = new byte[max_uri_hex_bytes];
-            epcLibRtn = epc_gs1ElementStringToDigitalLink(elementString, max_uri_hex_bytes, uri);
+            // The Digital Link result goes into a max_digital_link_chars buffer, and that same
+            // value is passed as its length.
+            byte[] uri = new byte[max_digital_link_chars];
+            epcLibRtn = epc_gs1ElementStringToDigitalLink(elementString, max_digital_link_chars, uri);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
