@@ -164,7 +164,7 @@ namespace DALVIREN.EPC.Api
 		/// <summary>
 		/// Identifies the GSRN Plus encoding scheme.
 		/// </summary>
-		public static readonly EpcTagScheme GSRN_PLUS = new EpcTagScheme("GSRN_PLUS", InnerEnum.GSRNP_PLUS, "gsrn+", 84);
+		public static readonly EpcTagScheme GSRN_PLUS = new EpcTagScheme("GSRN_PLUS", InnerEnum.GSRN_PLUS, "gsrn+", 84);
 
 		/// <summary>
 		/// Identifies the GSRN Plus encoding scheme.

@@ -100,9 +100,9 @@ namespace DALVIREN.EPC.Api
 				string aiEltString = humanReadable.Substring(0, i); // for now, without parentheses
 				humanReadable = humanReadable.Substring(i + 1);
 				i = humanReadable.IndexOf("(");
-				// Any "(" after the value starts the next group, so a value containing "(" cannot
-				// be read back here.
-				if (i > 0)
+				// Any "(" after the value starts the next group, even right after the AI, so a
+				// value containing "(" cannot be read back here.
+				if (i >= 0)
 				{
 					aiEltString += humanReadable.Substring(0, i);
 					humanReadable = humanReadable.Substring(i);

@@ -21,8 +21,11 @@ namespace DALVIREN.EPC.Api
         public Gs1GcpLengthTable(string url) : base()
         {
             // The URL is handed directly to XmlReader.Create; any read or parse failure there
-            // propagates to the caller.
-            Parse(XmlReader.Create(url));
+            // propagates to the caller. The reader, and the stream it opened, are closed after.
+            using (XmlReader r = XmlReader.Create(url))
+            {
+                Parse(r);
+            }
         }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace DALVIREN.EPC.Common
             }
             // Zero bytes placed after the data shift the value left, which is how the right-hand
             // padding is done. One byte with alignment 16 gives remainder 8 and one extra trailing
-            // byte.
+            // byte; a remainder that is not a whole number of bytes is shifted back to fit.
             int newCapacity = pad + bytes.Length + ((remainder + 7) / 8);
             if (newCapacity > bytes.Length)
             {
@@ -148,7 +148,7 @@ namespace DALVIREN.EPC.Common
                 {
                     newBytes[i + pad] = bytes[i];
                 }
-                this.M_bits = Util.bigIntegerFromBytes(newBytes);
+                this.M_bits = Util.bigIntegerFromBytes(newBytes) >> ((remainder + 7) / 8 * 8 - remainder);
             }
             else
             {

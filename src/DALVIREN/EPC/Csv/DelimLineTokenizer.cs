@@ -222,7 +222,7 @@ namespace DALVIREN.EPC.Csv
                             // A quote followed by other text keeps the quote and carries on
                             // scanning inside the quoted token.
                             state = IN_QUOTE_TOKEN;
-                            buffer.Append('"');
+                            buffer.Append(M_quoteChar);
                             buffer.Append(cc);
                         }
                         break;
@@ -234,8 +234,9 @@ namespace DALVIREN.EPC.Csv
             // no delimiter was found before the end of the string
 
             pos = length;
-            // With no delimiter, the token is null only if nothing was collected.
-            return buffer.Length == 0;
+            // With no delimiter, the token is null only if nothing was collected and no quoted
+            // value was closed, so a final "" is a single blank as in the middle of the line.
+            return buffer.Length == 0 && state != NEXT_ENDED_QUOTE_CHAR;
         }
     }
 }

@@ -8,12 +8,12 @@ namespace com.dalviren.java.lang
     class Util
     {
         /// <summary>
-        /// Returns -1 for any character not valid in the radix. Letters are only accepted when
-        /// radix exceeds 10, e.g. radix 16 accepts 'A' to 'F' as 10 to 15.
+        /// Returns -1 for any character not valid in the radix, e.g. '5' in radix 2. Letters are
+        /// only accepted when radix exceeds 10, e.g. radix 16 accepts 'A' to 'F' as 10 to 15.
         /// </summary>
         public static int charDigit(char c, int radix)
         {
-            if (c >= '0' && c <= '9')
+            if (c >= '0' && c <= '9' && c < '0' + radix)
                 return (int)c - (int)'0';
 
             if (c >= 'A' && c < 'A' + (radix - 10))
@@ -26,15 +26,15 @@ namespace com.dalviren.java.lang
         }
 
         /// <summary>
-        /// Counts right shifts to reach zero. For a negative value the arithmetic shift never
-        /// reaches zero, so this loops without end; zero gives 0 and 5 gives 3.
+        /// Counts right shifts to reach zero, or -1 for a negative value, whose arithmetic shift
+        /// never reaches zero; zero and -1 give 0, 5 gives 3 and -5 gives 3.
         /// </summary>
         public static int bigIntegerBitLength(BigInteger b)
         {
             BigInteger x = b;
             int n = 0;
 
-            while (!x.Equals(0))
+            while (!x.Equals(0) && !x.Equals(-1))
             {
                 x >>= 1;
                 n++;
@@ -102,8 +102,8 @@ namespace com.dalviren.java.lang
                 string s1 = Convert.ToString(array[i], 2).PadLeft(8, '0');
                 sb.Append(s1);
             }
-            // Trimming all leading zeros turns the value zero into an empty string.
-            return sb.ToString().TrimStart(new char[] { '0' });
+            // Trimming all leading zeros would turn the value zero into an empty string.
+            return b.IsZero ? "0" : sb.ToString().TrimStart(new char[] { '0' });
         }
         public static string bigIntegerToHex(BigInteger b)
         {

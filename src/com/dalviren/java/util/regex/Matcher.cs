@@ -36,7 +36,7 @@ namespace com.dalviren.java.util.regex
         {
             // Groups.Count includes group zero, so it is one more than the number of capturing
             // groups.
-            return m_match.Groups.Count;
+            return m_match.Groups.Count - 1;
         }
 
         public bool find()
