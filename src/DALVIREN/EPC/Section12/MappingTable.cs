@@ -384,7 +384,7 @@ namespace DALVIREN.EPC.Section12
             }
         }
 
-        protected Pattern GetM_pureIdentityUriPattern()
+        protected Pattern GetPureIdentityUriPattern()
         {
             return M_pureIdentityUriPattern;
         }

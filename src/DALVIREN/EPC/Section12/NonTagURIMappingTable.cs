@@ -25,7 +25,7 @@ namespace DALVIREN.EPC.Section12
         public override void ValidatePureIdentityUri(string pureIdentityUri)
         {
             // Full-string match is required, so trailing text is rejected before any length check.
-            if (!GetM_pureIdentityUriPattern().matcher(pureIdentityUri).matches())
+            if (!GetPureIdentityUriPattern().matcher(pureIdentityUri).matches())
             {
                 throw new EpcException("Not a valid pure identity URI scheme", "");
             }

@@ -21,11 +21,11 @@ namespace DALVIREN.EPC.Section7
 		{
 
 			Gs1KeyForEpc gs1keyForEpc = new Gs1KeyForEpc();
-			gs1keyForEpc.Scheme = getM_uriScheme();
+			gs1keyForEpc.Scheme = UriScheme;
 
 			// Initiate a Matcher class that will search in the input for sequences
 			// that match the pattern
-			Matcher matcher = getM_uriPattern().matcher(uri);
+			Matcher matcher = GetUriPattern().matcher(uri);
 
 			if (matcher.matches())
 			{
@@ -45,9 +45,9 @@ namespace DALVIREN.EPC.Section7
 				firstAiValue = AddCheckDigit(firstAiValue);
 				firstAiValue = firstAiValue + group2 + group3;
 
-				gs1keyForEpc.FirstAiNumber = getM_firstAiNumber();
+				gs1keyForEpc.FirstAiNumber = GetFirstAiNumber();
 				gs1keyForEpc.FirstAiValue = firstAiValue;
-				gs1keyForEpc.SecondAiNumber = getM_secondAiNumber();
+				gs1keyForEpc.SecondAiNumber = GetSecondAiNumber();
 				gs1keyForEpc.SecondAiValue = Unescapify(group4);
 
 				// The prefix length is the number of characters before the dot, since the
@@ -71,7 +71,7 @@ namespace DALVIREN.EPC.Section7
 			// Handle EXTENSION and NONE in the same manner: simply
 			// skip the first character
 
-			int gcpOffset = ((int)getM_extensionMode() == 0) ? 0 : 1;
+			int gcpOffset = (GetExtensionMode() == ExtensionMode.NONE) ? 0 : 1;
 			// Index just past the company prefix, counted from the start of the full first AI
 			// value.
 			int beginSerial = gcpOffset + decoded.GcpLength;
@@ -79,12 +79,12 @@ namespace DALVIREN.EPC.Section7
 			string companyPrefix = firstAiValue.Substring(gcpOffset, decoded.GcpLength);
 			string itemReference;
 
-			if (getM_preSerialLength() > 0)
+			if (GetPreSerialLength() > 0)
 			{
 				// The preSerialLength of 18 includes 4 trailing characters that hold the two extra
 				// components. Those 4 are excluded, leaving the 14-digit part with its check
 				// digit.
-				int serialEnd = getM_preSerialLength() - beginSerial - 4;
+				int serialEnd = GetPreSerialLength() - beginSerial - 4;
 				itemReference = firstAiValue.Substring(beginSerial, serialEnd);
 			}
 			else
@@ -92,40 +92,40 @@ namespace DALVIREN.EPC.Section7
 				itemReference = firstAiValue.Substring(beginSerial);
 			}
 			// Remove check digit, if any
-			if (isM_hasCheckDigit())
+			if (HasCheckDigit())
 			{
 				itemReference = itemReference.Substring(0, itemReference.Length - 1);
 			}
 
 			// Handle EXTENSION: add the first character from the first AI value
 			//  identifier to the serial number, such as '0' or indicator digit.
-			if (getM_extensionMode() == ExtensionMode.EXTENSION)
+			if (GetExtensionMode() == ExtensionMode.EXTENSION)
 			{
 				itemReference = firstAiValue.Substring(0, 1) + itemReference;
 			}
 
 			// The last 4 characters of the pre-serial part are split 2 + the rest.
-			int itipRefEnd = getM_preSerialLength() - 4;
+			int itipRefEnd = GetPreSerialLength() - 4;
 			string tipReference1 = firstAiValue.Substring(itipRefEnd, 2);
 			string tipReference2 = firstAiValue.Substring(itipRefEnd + 2);
 
 			string serial = null;
-			if (isM_hasThirdComponent())
+			if (HasThirdComponent())
 			{
-				if (isM_hasSeparateSerial())
+				if (HasSeparateSerial())
 				{
 					serial = gs1KeyForEpc.SecondAiValue;
 				}
 				else
 				{
-					serial = firstAiValue.Substring(getM_preSerialLength());
+					serial = firstAiValue.Substring(GetPreSerialLength());
 				}
 			}
 
 			// Finally construct the URI.
 			StringBuilder buf = new StringBuilder();
 			buf.Append("urn:epc:id:");
-			buf.Append(getM_uriScheme());
+			buf.Append(UriScheme);
 			buf.Append(':');
 			buf.Append(companyPrefix);
 			buf.Append('.');

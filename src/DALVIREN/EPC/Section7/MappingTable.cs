@@ -263,9 +263,8 @@ namespace DALVIREN.EPC.Section7
 
 		public virtual int InferGcpLength(Gs1KeyForEpc gs1KeyForEpc, GcpLengthTable gcpLengthTable)
 		{
-			// Compares the enum's underlying value with 0, i.e. NONE. In the other modes, the
-			// prefix starts after the leading character.
-			int gcpOffset = ((int)M_extensionMode == 0) ? 0 : 1;
+			// In modes other than NONE, the prefix starts after the leading character.
+			int gcpOffset = (M_extensionMode == ExtensionMode.NONE) ? 0 : 1;
 			string fullFirstAiValue = gs1KeyForEpc.FirstAiValue;
 			return gcpLengthTable.GcpLength(fullFirstAiValue, gcpOffset);
 		}
@@ -282,7 +281,7 @@ namespace DALVIREN.EPC.Section7
 			// Handle EXTENSION and NONE in the same manner: simply
 			// skip the first character
 
-			int gcpOffset = ((int)M_extensionMode == 0) ? 0 : 1;
+			int gcpOffset = (M_extensionMode == ExtensionMode.NONE) ? 0 : 1;
 			int beginSerial = gcpOffset + decoded.GcpLength;
 
 			string companyPrefix = firstAiValue.Substring(gcpOffset, beginSerial - gcpOffset);
@@ -532,47 +531,42 @@ namespace DALVIREN.EPC.Section7
 			return null;
 		}
 
-        protected string getM_uriScheme()
-        {
-            return M_uriScheme;
-        }
-
-        protected Pattern getM_uriPattern()
+        protected Pattern GetUriPattern()
         {
             return M_uriPattern;
         }
 
-        protected string getM_firstAiNumber()
+        protected string GetFirstAiNumber()
         {
             return M_firstAiNumber;
         }
 
-        protected string getM_secondAiNumber()
+        protected string GetSecondAiNumber()
         {
             return M_secondAiNumber;
         }
 
-        protected ExtensionMode getM_extensionMode()
+        protected ExtensionMode GetExtensionMode()
         {
             return M_extensionMode;
         }
 
-        protected bool isM_hasCheckDigit()
+        protected bool HasCheckDigit()
         {
             return M_hasCheckDigit;
         }
 
-        protected bool isM_hasThirdComponent()
+        protected bool HasThirdComponent()
         {
             return M_hasThirdComponent;
         }
 
-        protected bool isM_hasSeparateSerial()
+        protected bool HasSeparateSerial()
         {
             return M_hasSeparateSerial;
         }
 
-        protected int getM_preSerialLength()
+        protected int GetPreSerialLength()
         {
             return M_preSerialLength;
         }
