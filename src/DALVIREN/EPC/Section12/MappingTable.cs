@@ -84,7 +84,7 @@ namespace DALVIREN.EPC.Section12
             // following the tagUriScheme.
 
             // urn:epc:tag:scheme:part1.part2.part3...partN
-            int i = tagUri.IndexOf((System.Char)':', 12);
+            int i = tagUri.IndexOf(':', 12);
             // Index 12 lies just past "urn:epc:tag:", so the colon found ends the tag scheme name.
             // If none is found, i is -1 and p is 0.
             int p = i + 1;
@@ -93,7 +93,7 @@ namespace DALVIREN.EPC.Section12
             if (this.M_hasFilter)
             {
                 // The filter is the first dot-separated field after the scheme colon.
-                int j = tagUri.IndexOf((System.Char)'.', p);
+                int j = tagUri.IndexOf('.', p);
                 if (j < 0)
                 {
                     throw new EpcException("Invalid syntax", "MappingTable12.0");
@@ -153,7 +153,7 @@ namespace DALVIREN.EPC.Section12
 
             // Index 11 lies just past "urn:epc:id:", so this colon ends the pure identity scheme
             // name.
-            int colon = pureURI.IndexOf((System.Char)':', 11);
+            int colon = pureURI.IndexOf(':', 11);
             string rest = pureURI.Substring(colon + 1);
 
             string s;
@@ -245,7 +245,7 @@ namespace DALVIREN.EPC.Section12
             int colon;
             // Searching from the prefix length skips colons in the prefix, so the first colon
             // found ends the scheme name.
-            colon = pureIdentityUri.IndexOf((System.Char)':', prefix.Length);
+            colon = pureIdentityUri.IndexOf(':', prefix.Length);
             if (colon < 0)
             {
                 throw new System.ArgumentException("This can't happen");
@@ -255,7 +255,7 @@ namespace DALVIREN.EPC.Section12
             // in the final component.
             for (int i = 0; i < this.M_componentCount - 1; i++)
             {
-                int dot = pureIdentityUri.IndexOf((System.Char)'.', colon);
+                int dot = pureIdentityUri.IndexOf('.', colon);
                 if (dot < 0)
                 {
                     throw new EpcException(syntaxErrorReason, syntaxErrorMessageKey);

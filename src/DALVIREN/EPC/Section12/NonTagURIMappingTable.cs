@@ -29,34 +29,34 @@ namespace DALVIREN.EPC.Section12
             {
                 throw new EpcException("Not a valid pure identity URI scheme", "");
             }
-            Transcoder urimng = new Transcoder();
-            String schemeName = urimng.GetPureIdentityUriSchemeName(pureIdentityUri);
+            Transcoder transcoder = new Transcoder();
+            String schemeName = transcoder.GetPureIdentityUriSchemeName(pureIdentityUri);
             // The list must have an entry for every component, or indexing below fails.
-            List<MinMaxLength> constrainttable = NonTagURILengthConstraintTable.getInstance().getNonTagURILengthConstraintTable(schemeName);
-            String[] components = urimng.PureIdentityUriToComponents(pureIdentityUri);
+            List<MinMaxLength> constraintTable = NonTagURILengthConstraintTable.getInstance().getNonTagURILengthConstraintTable(schemeName);
+            String[] components = transcoder.PureIdentityUriToComponents(pureIdentityUri);
             int lengthTillNow = 0;
             for (int i = 0; i < components.Length; i++)
             {
                 // Running total of component lengths; each step is checked against the cap for
                 // components up to this one.
                 lengthTillNow = lengthTillNow + components[i].Length;
-                if (lengthTillNow > constrainttable[i].groupConstraint)
+                if (lengthTillNow > constraintTable[i].groupConstraint)
                 {
-                    throw new EpcException("Components length till Component " + (i + 1) + " exceeded the length constraint of " + constrainttable[i].groupConstraint, "");
+                    throw new EpcException("Components length till Component " + (i + 1) + " exceeded the length constraint of " + constraintTable[i].groupConstraint, "");
                 }
                 // For a fixed limit a shortfall is rejected too. Example gsin: prefix 7 plus
                 // reference 8 is 15, under the required 16.
-                if ((lengthTillNow < constrainttable[i].groupConstraint) && constrainttable[i].isFixedLimit)
+                if ((lengthTillNow < constraintTable[i].groupConstraint) && constraintTable[i].isFixedLimit)
                 {
-                    throw new EpcException("Components length till Component " + (i + 1) + " is less than required length of " + constrainttable[i].groupConstraint, "");
+                    throw new EpcException("Components length till Component " + (i + 1) + " is less than required length of " + constraintTable[i].groupConstraint, "");
                 }
-                if (components[i].Length > constrainttable[i].max)
+                if (components[i].Length > constraintTable[i].max)
                 {
-                    throw new EpcException("Component " + (i + 1) + " in epc scheme " + schemeName + " is greater than  Allowed Length of " + constrainttable[i].max, "");
+                    throw new EpcException("Component " + (i + 1) + " in epc scheme " + schemeName + " is greater than  Allowed Length of " + constraintTable[i].max, "");
                 }
-                if (components[i].Length < constrainttable[i].min)
+                if (components[i].Length < constraintTable[i].min)
                 {
-                    throw new EpcException("Component " + (i + 1) + " in epc scheme " + schemeName + " is less than  Allowed Length of " + constrainttable[i].min, "");
+                    throw new EpcException("Component " + (i + 1) + " in epc scheme " + schemeName + " is less than  Allowed Length of " + constraintTable[i].min, "");
                 }
             }
         }

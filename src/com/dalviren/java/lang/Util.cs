@@ -14,13 +14,13 @@ namespace com.dalviren.java.lang
         public static int charDigit(char c, int radix)
         {
             if (c >= '0' && c <= '9' && c < '0' + radix)
-                return (int)c - (int)'0';
+                return c - '0';
 
             if (c >= 'A' && c < 'A' + (radix - 10))
-                return (int)c - (int)'A' + 10;
+                return c - 'A' + 10;
 
             if (c >= 'a' && c < 'a' + (radix - 10))
-                return (int)c - (int)'a' + 10;
+                return c - 'a' + 10;
 
             return -1;
         }
