@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System;
 using DALVIREN.EPC.Common;
-using DALVIREN.EPC.Api;
 
 namespace DALVIREN.EPC.Api
 {
@@ -125,9 +124,9 @@ namespace DALVIREN.EPC.Api
         private static extern int epc_gs1ElementStringToBinaryEnc(string elementString, int scheme, int filter, int gcpLength, int encoding, int binaryBufLength, [Out] byte[] binaryBuf, ref int byteCount_return);        
         // Barcode String to...
         [DllImport(epc_dll, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        private static extern int epc_barcodeStringToHex(string elementString, int scheme, int filter, int gcpLength, int hexBufLength, [Out] byte[] hexBuf);
+        private static extern int epc_barcodeStringToHex(string barcodeString, int scheme, int filter, int gcpLength, int hexBufLength, [Out] byte[] hexBuf);
         [DllImport(epc_dll, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        private static extern int epc_barcodeStringToHexEnc(string elementString, int scheme, int filter, int gcpLength, int encoding, int hexBufLength, [Out] byte[] hexBuf);
+        private static extern int epc_barcodeStringToHexEnc(string barcodeString, int scheme, int filter, int gcpLength, int encoding, int hexBufLength, [Out] byte[] hexBuf);
         [DllImport(epc_dll, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         private static extern int epc_barcodeStringToBinary(string barcodeString, int scheme, int filter, int gcpLength, int binaryBufLength, [Out] byte[] binaryBuf, ref int byteCount_return);
         [DllImport(epc_dll, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
@@ -354,9 +353,7 @@ namespace DALVIREN.EPC.Api
         public static string EpcHexToDigitalLink(string hex)
         {
             int epcLibRtn;
-            // The literal 1024 matches max_digital_link_chars, which is the length passed on the
-            // next line. The two values must stay equal.
-            byte[] digitalLink = new byte[1024];
+            byte[] digitalLink = new byte[max_digital_link_chars];
             epcLibRtn = epc_hexToDigitalLink(hex, max_digital_link_chars, digitalLink);
             if (epcLibRtn != 0)
             {
@@ -383,17 +380,17 @@ namespace DALVIREN.EPC.Api
         public static string EpcHexToTagSchemeName(string hex)
         {
             int epcLibRtn;
-            byte[] uri = new byte[max_uri_chars];
+            byte[] scheme = new byte[max_uri_chars];
             // A scheme name is short, so it reuses the URI buffer size.
-            epcLibRtn = epc_hexToTagSchemeName(hex, max_uri_chars, uri);
+            epcLibRtn = epc_hexToTagSchemeName(hex, max_uri_chars, scheme);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
                                 EPC_LIBRARY_ERRORS[epcLibRtn], "EPC Translator Library");
 
             }
-            Array.Resize(ref uri, Array.FindIndex(uri, (byte b) => { return b == 0; }));
-            return System.Text.Encoding.ASCII.GetString(uri);
+            Array.Resize(ref scheme, Array.FindIndex(scheme, (byte b) => { return b == 0; }));
+            return System.Text.Encoding.ASCII.GetString(scheme);
         }
 
         /// <summary>
@@ -448,18 +445,17 @@ namespace DALVIREN.EPC.Api
         internal static string EpcBinaryToGs1ElementString(BitString binary)
         {
             int epcLibRtn;
-            byte[] uri = new byte[max_element_string_chars];
-            // The result is an element string, so the buffer uses the element string size despite
-            // its variable name.
-            epcLibRtn = epc_binaryToGs1ElementString(binary.Length, binary.ToBytes(), max_element_string_chars, uri);
+            byte[] elementString = new byte[max_element_string_chars];
+            // The result is an element string, so the buffer uses the element string size.
+            epcLibRtn = epc_binaryToGs1ElementString(binary.Length, binary.ToBytes(), max_element_string_chars, elementString);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
                                 EPC_LIBRARY_ERRORS[epcLibRtn], "EPC Translator Library");
 
             }
-            Array.Resize(ref uri, Array.FindIndex(uri, (byte b) => { return b == 0; }));
-            return System.Text.Encoding.ASCII.GetString(uri);
+            Array.Resize(ref elementString, Array.FindIndex(elementString, (byte b) => { return b == 0; }));
+            return System.Text.Encoding.ASCII.GetString(elementString);
         }
 
         /// <summary>
@@ -543,16 +539,16 @@ namespace DALVIREN.EPC.Api
         internal static string EpcBinaryToBarcodeString(BitString binary)
         {
             int epcLibRtn;
-            byte[] uri = new byte[max_element_string_chars];
-            epcLibRtn = epc_binaryToBarcodeString(binary.Length, binary.ToBytes(), max_element_string_chars, uri);
+            byte[] barcodeString = new byte[max_element_string_chars];
+            epcLibRtn = epc_binaryToBarcodeString(binary.Length, binary.ToBytes(), max_element_string_chars, barcodeString);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
                                 EPC_LIBRARY_ERRORS[epcLibRtn], "EPC Translator Library");
 
             }
-            Array.Resize(ref uri, Array.FindIndex(uri, (byte b) => { return b == 0; }));
-            return System.Text.Encoding.ASCII.GetString(uri);
+            Array.Resize(ref barcodeString, Array.FindIndex(barcodeString, (byte b) => { return b == 0; }));
+            return System.Text.Encoding.ASCII.GetString(barcodeString);
         }
 
         /// <summary>
@@ -564,16 +560,16 @@ namespace DALVIREN.EPC.Api
         internal static string EpcBinaryToDigitalLink(BitString binary)
         {
             int epcLibRtn;
-            byte[] uri = new byte[max_digital_link_chars];
-            epcLibRtn = epc_binaryToDigitalLink(binary.Length, binary.ToBytes(), max_digital_link_chars, uri);
+            byte[] digitalLink = new byte[max_digital_link_chars];
+            epcLibRtn = epc_binaryToDigitalLink(binary.Length, binary.ToBytes(), max_digital_link_chars, digitalLink);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
                                 EPC_LIBRARY_ERRORS[epcLibRtn], "EPC Translator Library");
 
             }
-            Array.Resize(ref uri, Array.FindIndex(uri, (byte b) => { return b == 0; }));
-            return System.Text.Encoding.ASCII.GetString(uri);
+            Array.Resize(ref digitalLink, Array.FindIndex(digitalLink, (byte b) => { return b == 0; }));
+            return System.Text.Encoding.ASCII.GetString(digitalLink);
         }
 
         /// <summary>
@@ -1277,23 +1273,21 @@ namespace DALVIREN.EPC.Api
             int epcLibRtn;
             // The Digital Link result goes into a max_digital_link_chars buffer, and that same
             // value is passed as its length.
-            byte[] uri = new byte[max_digital_link_chars];
-            epcLibRtn = epc_gs1ElementStringToDigitalLink(elementString, max_digital_link_chars, uri);
+            byte[] digitalLink = new byte[max_digital_link_chars];
+            epcLibRtn = epc_gs1ElementStringToDigitalLink(elementString, max_digital_link_chars, digitalLink);
             if (epcLibRtn != 0)
             {
                 throw new EpcLibException("EPC translator library returned: " +
                                 EPC_LIBRARY_ERRORS[epcLibRtn], "EPC Translator Library");
             }
-            Array.Resize(ref uri, Array.FindIndex(uri, (byte b) => { return b == 0; }));
-            return System.Text.Encoding.ASCII.GetString(uri);
+            Array.Resize(ref digitalLink, Array.FindIndex(digitalLink, (byte b) => { return b == 0; }));
+            return System.Text.Encoding.ASCII.GetString(digitalLink);
         }
 
         public static string EpcDigitalLinkToGs1ElementString(string digitalLink)
         {
             int epcLibRtn;
-            // The buffer has max_digital_link_chars capacity and max_element_string_chars is
-            // passed as its length. Both are 1024, so the two have to stay equal.
-            byte[] elementString = new byte[max_digital_link_chars];
+            byte[] elementString = new byte[max_element_string_chars];
             epcLibRtn = epc_digitalLinkToGs1ElementString(digitalLink, max_element_string_chars, elementString);
             if (epcLibRtn != 0)
             {
