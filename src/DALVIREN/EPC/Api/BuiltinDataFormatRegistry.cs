@@ -36,10 +36,10 @@ namespace DALVIREN.EPC.Api
         /// Parse errors reported for the built-in table are discarded here, so a malformed row
         /// never stops the registry from loading.
         /// </summary>
-        private sealed class ParserErrorReceiverAnonymousInnerClassHelper : IDTableCSVParser.ParserErrorReceiver
+        private sealed class IgnoringErrorReceiver : IDTableCSVParser.ParserErrorReceiver
         {
         
-            public ParserErrorReceiverAnonymousInnerClassHelper()
+            public IgnoringErrorReceiver()
             {
             }
         
@@ -71,7 +71,7 @@ namespace DALVIREN.EPC.Api
                         {
                             DataFormatRegistry registry = new DataFormatRegistry();
                             idTableFileStream = IdTableFileStream;
-                            IDTableCSVParser.ParserErrorReceiver receiver = new ParserErrorReceiverAnonymousInnerClassHelper();
+                            IDTableCSVParser.ParserErrorReceiver receiver = new IgnoringErrorReceiver();
                             IDTableFile file = (new IDTableCSVParser()).Parse(idTableFileStream, receiver);
                             if (file != null)
                             {

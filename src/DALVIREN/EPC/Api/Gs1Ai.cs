@@ -62,13 +62,13 @@ namespace DALVIREN.EPC.Api
                         S_formatMap = new Dictionary<string, IDTableEntryComponentFormat>();
                         // Only entries of the table with identifier 9 in the built-in registry are
                         // read; null entries are skipped.
-                        foreach (IDTableEntry entry in BuiltinDataFormatRegistry.Registry.GetPOIDTable(9).Entries)
+                        foreach (IDTableEntry entry in BuiltinDataFormatRegistry.Registry.GetPOIDTable(Gs1ElementString.DALVIREN_AI_DATA_FORMAT_NUMBER).Entries)
                         {
                             if (entry != null)
                             {
                                     // The visitor writes straight into S_formatMap, so it must be
                                     // assigned before this call.
-                                    entry.VisitOids(new OidVisitorAnonymousInnerClassHelper());
+                                    entry.VisitOids(new FormatMapFiller());
                             }
         				}
         			}
@@ -82,11 +82,11 @@ namespace DALVIREN.EPC.Api
         /// Each visited node stores its format under its id string; a repeated id string keeps the
         /// last format visited.
         /// </summary>
-        private sealed class OidVisitorAnonymousInnerClassHelper : OidVisitor
+        private sealed class FormatMapFiller : OidVisitor
         {
         
         
-            public OidVisitorAnonymousInnerClassHelper()
+            public FormatMapFiller()
             {
             }
         

@@ -238,18 +238,18 @@ namespace DALVIREN.EPC.Api
 				}
 				// Now, put in all AIs with variable lengths, in the order
 				// presented.
-				bool firstTime = false; // suppress initial GS
+				bool gsNeeded = false; // suppress initial GS
 				foreach (Gs1Ai ai in M_ais)
 				{
 					if (!BarCodeStringParser.IsPredefinedLength(ai.AiNumber))
 					{
-						if (firstTime)
+						if (gsNeeded)
 						{
 							barCodeBuilder.Append(GS_CHAR);
 						}
 						barCodeBuilder.Append(ai.AiNumber);
 						barCodeBuilder.Append(ai.Value);
-						firstTime = true;
+						gsNeeded = true;
 					}
 				}
 				return barCodeBuilder.ToString();
@@ -268,10 +268,10 @@ namespace DALVIREN.EPC.Api
 				StringBuilder barCodeBuilder = new StringBuilder();
 				// Keeps the given order and writes a GS after each variable-length field that is
 				// followed by another field.
-				bool firstTime = false; // suppress initial GS
+				bool gsNeeded = false; // suppress initial GS
 				foreach (Gs1Ai ai in M_ais)
 				{
-					if (firstTime)
+					if (gsNeeded)
 					{
 						barCodeBuilder.Append(GS_CHAR);
 					}
@@ -279,11 +279,11 @@ namespace DALVIREN.EPC.Api
 					barCodeBuilder.Append(ai.Value);
 					if (BarCodeStringParser.IsPredefinedLength(ai.AiNumber))
 					{
-						firstTime = false; // no GS needed
+						gsNeeded = false; // no GS needed
 					}
 					else
 					{
-						firstTime = true; // GS needed
+						gsNeeded = true; // GS needed
 					}
 				}
 				return barCodeBuilder.ToString();
@@ -303,26 +303,22 @@ namespace DALVIREN.EPC.Api
 		///             can't be associated unambiguously with an EPC scheme. </exception>
 		public virtual Epc ToEpc(int gcpLength)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = Gs1KeyForEpc;
-			return ToEpc(gcpLength, gs1KeyForEpc);
+			return ToEpc(gcpLength, Gs1KeyForEpc);
 		}
 
 		public virtual Epc ToEpc(GcpLengthTable gcpLengthTable)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = Gs1KeyForEpc;
-			return ToEpc(gcpLengthTable, gs1KeyForEpc);
+			return ToEpc(gcpLengthTable, Gs1KeyForEpc);
 		}
 
 		public virtual Epc ToEpc(int gcpLength, EpcScheme scheme)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = GetGs1KeyForEpc(scheme);
-			return ToEpc(gcpLength, gs1KeyForEpc);
+			return ToEpc(gcpLength, GetGs1KeyForEpc(scheme));
 		}
 
 		public virtual Epc ToEpc(GcpLengthTable gcpLengthTable, EpcScheme scheme)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = GetGs1KeyForEpc(scheme);
-			return ToEpc(gcpLengthTable, gs1KeyForEpc);
+			return ToEpc(gcpLengthTable, GetGs1KeyForEpc(scheme));
 		}
 
 		/// <summary>
@@ -338,8 +334,7 @@ namespace DALVIREN.EPC.Api
 		///             preferredSchemes </exception>
 		public virtual Epc ToEpc(int gcpLength, EpcScheme[] preferredSchemes)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = GetGs1KeyForEpc(preferredSchemes);
-			return ToEpc(gcpLength, gs1KeyForEpc);
+			return ToEpc(gcpLength, GetGs1KeyForEpc(preferredSchemes));
 		}
 
 		/// <summary>
@@ -355,8 +350,7 @@ namespace DALVIREN.EPC.Api
 		///             preferredSchemes </exception>
 		public virtual Epc ToEpc(GcpLengthTable gcpLengthTable, EpcScheme[] preferredSchemes)
 		{
-			Section7.Gs1KeyForEpc gs1KeyForEpc = GetGs1KeyForEpc(preferredSchemes);
-			return ToEpc(gcpLengthTable, gs1KeyForEpc);
+			return ToEpc(gcpLengthTable, GetGs1KeyForEpc(preferredSchemes));
 		}
 
 		private Epc ToEpc(int gcpLength, Section7.Gs1KeyForEpc gs1KeyForEpc)
