@@ -254,7 +254,7 @@ namespace DALVIREN.EPC.Api
 						// the catch turns into a length of 0.
 						m_encodingLength = Convert.ToInt32(enclen);
 					}
-					catch (Exception e)
+					catch (Exception)
 					{
 						m_encodingLength = 0;
 					}

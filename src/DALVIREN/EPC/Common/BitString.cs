@@ -257,8 +257,7 @@ namespace DALVIREN.EPC.Common
             // Left-aligns the bits to a byte boundary: 12 bits are shifted by 4 into 2 bytes.
             int remainder = (8 - M_length % 8) % 8;
 
-            var temp = (M_bits << remainder);
-            var byteArray = Util.bigIntegerToByteArray(temp);
+            var byteArray = Util.bigIntegerToByteArray(M_bits << remainder);
             var l = (M_length + remainder) / 8;
 
             if (byteArray.Length == l)
@@ -295,12 +294,12 @@ namespace DALVIREN.EPC.Common
             int remainder = (16 - M_length % 16) % 16;
 
             byte[] byteArray = Util.bigIntegerToByteArray(M_bits << remainder);
-            int tagLengw = (M_length + remainder) / 16;
-            ushort[] u = new ushort[tagLengw];
+            int wordCount = (M_length + remainder) / 16;
+            ushort[] u = new ushort[wordCount];
             // The number of leading bytes missing from byteArray; negative indices below read as
             // zero.
-            int nulls = tagLengw * 2 - byteArray.Length;
-            for (int i = 0; i < tagLengw; i++)
+            int nulls = wordCount * 2 - byteArray.Length;
+            for (int i = 0; i < wordCount; i++)
             {
                 int i0 = i * 2 - nulls;
                 int i1 = i * 2 + 1 - nulls;

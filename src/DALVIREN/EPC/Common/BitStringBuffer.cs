@@ -217,10 +217,10 @@ namespace DALVIREN.EPC.Common
 		/// </summary>
 		private int Rshift(int byteIndex, byte[] src, int distance)
 		{
-			int is_ = byteIndex - (distance >> 3);
+			int srcIndex = byteIndex - (distance >> 3);
 			int bitShift = distance & 7;
-			int sa = (is_ < 0 || is_ >= src.Length) ? 0 : (src[is_] >> bitShift) & LsMask(8 - bitShift);
-			int sb = (is_ - 1 < 0 || is_ - 1 >= src.Length) ? 0 : ((src[is_ - 1] << (8 - bitShift)) & MsMask(bitShift));
+			int sa = (srcIndex < 0 || srcIndex >= src.Length) ? 0 : (src[srcIndex] >> bitShift) & LsMask(8 - bitShift);
+			int sb = (srcIndex - 1 < 0 || srcIndex - 1 >= src.Length) ? 0 : ((src[srcIndex - 1] << (8 - bitShift)) & MsMask(bitShift));
 			return sa | sb;
 		}
 		/// <summary>

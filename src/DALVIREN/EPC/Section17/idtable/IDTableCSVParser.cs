@@ -108,13 +108,13 @@ namespace DALVIREN.EPC.Section17.idtable
 						break;
 					}
 					string column = names[i];
-					string value_ = st2.NextToken();
-					entry.AddColumnValue(column, value_);
+					string value = st2.NextToken();
+					entry.AddColumnValue(column, value);
 					if (column.Equals(ID_VALUE_COLUMN_NAME))
 					{
 						try
 						{
-							int id = System.Convert.ToInt32(value_);
+							int id = System.Convert.ToInt32(value);
 							entry.IDValue = id;
 							// IDs must be strictly increasing, though gaps are allowed. The
 							// out-of-order value is still stored.
@@ -262,8 +262,8 @@ namespace DALVIREN.EPC.Section17.idtable
 					if (matcher.matches())
 					{
 						string key = matcher.group(1);
-						string value_ = matcher.group(2);
-						return new Keyword(key, value_);
+						string value = matcher.group(2);
+						return new Keyword(key, value);
 					}
 					return null;
 				}

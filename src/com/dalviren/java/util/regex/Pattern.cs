@@ -9,7 +9,7 @@ namespace com.dalviren.java.util.regex
     class Pattern
     {
         Regex m_regex;
-        String d_pattern;
+        String m_pattern;
 
 #region Static
 
@@ -22,7 +22,7 @@ namespace com.dalviren.java.util.regex
 
         private Pattern(String pattern)
         {
-            this.d_pattern = pattern;
+            this.m_pattern = pattern;
             this.m_regex = new Regex(pattern);
         }
 
