@@ -15,37 +15,37 @@ namespace DALVIREN.EPC.Grammar
 
         // --------------- grammar elements ------------------------
 
-        public static readonly string Escape = Ncgroup("%[0-9A-Fa-f][0-9A-Fa-f]"); // USED
+        public static readonly string Escape = Ncgroup("%[0-9A-Fa-f][0-9A-Fa-f]");
         public static readonly string GS3A3Char =
-            Ncgroup("[0-9A-Za-z!'()*+,-.:;=_]|" + Escape); // USED
+            Ncgroup("[0-9A-Za-z!'()*+,-.:;=_]|" + Escape);
 
-        public static readonly string NonZeroComponent = Ncgroup("[1-9][0-9]*"); // USED
+        public static readonly string NonZeroComponent = Ncgroup("[1-9][0-9]*");
         /// <summary>
         /// Allows "0" but no other value with a leading zero; "007" does not match.
         /// </summary>
-        public static readonly string NumericComponent = Ncgroup("0|" + NonZeroComponent); // USED
-        public static readonly string PaddedNumericComponent = Ncgroup("[0-9]+"); // USED
-        public static readonly string PaddedNumericComponentOrEmpty = Ncgroup("[0-9]*"); // USED
-        public static readonly string HexComponent = Ncgroup("[0-9A-Fa-f]+"); // USED
-        public static readonly string GS3A3Component = Ncgroup(GS3A3Char + "+"); // USED
-        public static readonly string CAGECode = Ncgroup("[0-9A-HJ-NP-Z]+"); // USED
-        public static readonly string DoDAAC = Ncgroup("[0-9A-HJ-NP-Z]+"); // USED
-        public static readonly string CAGECodeOrDODAAC = Ncgroup(CAGECode + "|" + DoDAAC); // USED
-        public static readonly string HexControlValue = Ncgroup("x" + HexComponent); // USED
-        public static readonly string ControlValue = Ncgroup("[01]|" + HexControlValue); // USED
-        public static readonly string ControlName = Ncgroup("att|umi|xpc"); // USED
+        public static readonly string NumericComponent = Ncgroup("0|" + NonZeroComponent);
+        public static readonly string PaddedNumericComponent = Ncgroup("[0-9]+");
+        public static readonly string PaddedNumericComponentOrEmpty = Ncgroup("[0-9]*");
+        public static readonly string HexComponent = Ncgroup("[0-9A-Fa-f]+");
+        public static readonly string GS3A3Component = Ncgroup(GS3A3Char + "+");
+        public static readonly string CAGECode = Ncgroup("[0-9A-HJ-NP-Z]+");
+        public static readonly string DoDAAC = Ncgroup("[0-9A-HJ-NP-Z]+");
+        public static readonly string CAGECodeOrDODAAC = Ncgroup(CAGECode + "|" + DoDAAC);
+        public static readonly string HexControlValue = Ncgroup("x" + HexComponent);
+        public static readonly string ControlValue = Ncgroup("[01]|" + HexControlValue);
+        public static readonly string ControlName = Ncgroup("att|umi|xpc");
         /// <summary>
         /// Exposes two captures, the control name and then its value.
         /// </summary>
-        public static readonly string ControlField = @"\[" + Cgroup(ControlName) + "=" + Cgroup(ControlValue) + @"\]"; // USED
-        public static readonly string ControlFields = Ncgroup(ControlField) + "+"; // USED
+        public static readonly string ControlField = @"\[" + Cgroup(ControlName) + "=" + Cgroup(ControlValue) + @"\]";
+        public static readonly string ControlFields = Ncgroup(ControlField) + "+";
 
-        public static readonly string ZeroComponent = "0"; // USED
+        public static readonly string ZeroComponent = "0";
 
-        public static readonly string Digit = "[0-9]"; // USED
-        public static readonly string NonZeroDigit = "[1-9]"; // USED
-        public static readonly string UpperAlpha = "[A-Z]"; // USED
-        public static readonly string LowerAlpha = "[a-z]"; // USED
+        public static readonly string Digit = "[0-9]";
+        public static readonly string NonZeroDigit = "[1-9]";
+        public static readonly string UpperAlpha = "[A-Z]";
+        public static readonly string LowerAlpha = "[a-z]";
 
         // cannot add blanks to the NCG's defined above because then the
         // same defs might not work in the URI grammar (e.g. the DIGIT rule
@@ -69,7 +69,7 @@ namespace DALVIREN.EPC.Grammar
 
         public static readonly string RawURIPrefix = "urn:epc:raw:";
 
-        public static readonly string GIDEncName = "gid-96"; // USED
+        public static readonly string GIDEncName = "gid-96";
         public static readonly string SSCCEncName = "sscc-96";
         public static readonly string GSRNEncName = "gsrn-96";
         public static readonly string GSRNPEncName = "gsrnp-96";
@@ -149,7 +149,7 @@ namespace DALVIREN.EPC.Grammar
         /// Three captures, each a NumericComponent, so none of them may have a leading zero.
         /// </summary>
         public static readonly string GIDURIBody =
-            Cgroup(NumericComponent) + @"\." + Cgroup(NumericComponent) + @"\." + Cgroup(NumericComponent); // USED
+            Cgroup(NumericComponent) + @"\." + Cgroup(NumericComponent) + @"\." + Cgroup(NumericComponent);
         public static readonly string GID_URI = "urn:epc:id:gid:" + GIDURIBody;
 
         // GID_TAG:
