@@ -433,10 +433,7 @@ namespace DALVIREN.EPC.Common
             BigInteger one = BigInteger.One;
             BigInteger segmentMask = one << segmentLength;
 
-            BigInteger tmp = M_bits >> segmentLSBIndex;
-
-
-            return new BitString(segmentLength, tmp & (segmentMask - one));
+            return new BitString(segmentLength, (M_bits >> segmentLSBIndex) & (segmentMask - one));
         }
 
         public virtual byte ExtractByte(int segmentMSBIndex, int segmentLSBIndex)

@@ -141,11 +141,11 @@ namespace com.dalviren.java.lang
         /// </summary>
         public static int intHighestOneBit(int i)
         {
-            int newvar = 0;
+            int highestBit = 0;
 
             for (uint ii = (uint)i; ii != 0; ii >>= 1)
-                newvar = newvar == 0 ? 1 : (newvar << 1);
-            return newvar;
+                highestBit = highestBit == 0 ? 1 : (highestBit << 1);
+            return highestBit;
         }
 
         public static IList<T> singletonList<T>(T item)
