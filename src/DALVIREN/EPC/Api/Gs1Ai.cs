@@ -20,7 +20,7 @@ namespace DALVIREN.EPC.Api
         /// number.
         /// <para>
         /// For all valid DALVIREN AI numbers, as defined by
-        /// {@link #IsValidAiNumber IsValidAiNumber}, this method returns a <code>IDTableEntryComponentFormat</code> object
+        /// <see cref="IsValidAiNumber"/>, this method returns a <code>IDTableEntryComponentFormat</code> object
         /// that specifies the format and validations for the AI's value. For all other
         /// strings, it returns null.
         /// </para>   

@@ -13,9 +13,8 @@ namespace DALVIREN.EPC.Api
         private const string DATE_LOCAL_NAME = "date";
 
         /// <summary>
-        /// Constructs a new DALVIREN {@link GcpLengthTable} from a URL that points to a
+        /// Constructs a new DALVIREN <see cref="GcpLengthTable"/> from a URL that points to a
         /// Global Company Prefix Length File in XML.
-        /// <p>
         /// Any errors in reading or parsing the file result in an exception.
         /// </summary>
         public Gs1GcpLengthTable(string url) : base()
@@ -29,7 +28,7 @@ namespace DALVIREN.EPC.Api
         }
 
         /// <summary>
-        ///  Constructs a new DALVIREN {@link GcpLengthTable} from a Reader containing the
+        ///  Constructs a new DALVIREN <see cref="GcpLengthTable"/> from a TextReader containing the
         /// Global Company Prefix Length File in XML.
         /// </summary>
         /// <param name="reader">
@@ -40,11 +39,11 @@ namespace DALVIREN.EPC.Api
         }
 
         /// <summary>
-        /// Constructs a new DALVIREN {@link GcpLengthTable} from an InputStream containing
+        /// Constructs a new DALVIREN <see cref="GcpLengthTable"/> from a Stream containing
         /// the Global Company Prefix Length File in XML.
         /// </summary>
         /// <param name="stream">
-        ///            The {@link InputStream} to read from. </param>
+        ///            The stream to read from. </param>
         public Gs1GcpLengthTable(Stream stream)
         {
             Parse(XmlReader.Create(stream));

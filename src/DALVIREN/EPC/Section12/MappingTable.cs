@@ -76,7 +76,7 @@ namespace DALVIREN.EPC.Section12
         }
 
         /// <summary> Decodes the given EPC tag URI into a
-        /// {@link #DecodedTagUri} structure that comprises the various
+        /// <see cref="DecodedTagUri"/> structure that comprises the various
         /// components thereof.</summary>
         public virtual DecodedTagUri DecodeTagUri(string tagUri)
         {

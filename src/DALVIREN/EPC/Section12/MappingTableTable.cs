@@ -67,7 +67,7 @@ namespace DALVIREN.EPC.Section12
             }
         }
 
-        /// <summary> Given an EPC URI scheme, returns the appropriate {@link MappingTable},
+        /// <summary> Given an EPC URI scheme, returns the appropriate <see cref="MappingTable"/>,
         /// or null if there is no such scheme.
         /// </summary>
         public virtual MappingTable GetMappingTableForPureIdentityUriScheme(string scheme)
@@ -75,8 +75,8 @@ namespace DALVIREN.EPC.Section12
             return M_pureIdentityUriSchemeTable.GetValueOrNull(scheme);
         }
 
-        /// <summary> Given an EPC tag URI scheme, returns the appropriate {@link
-        /// MappingTable}, or null if there is no such scheme.
+        /// <summary> Given an EPC tag URI scheme, returns the appropriate <see cref="MappingTable"/>,
+        /// or null if there is no such scheme.
         /// </summary>
         public virtual MappingTable GetMappingTableForTagUriScheme(string scheme)
         {

@@ -7,7 +7,7 @@ namespace DALVIREN.EPC.Section17.idtable
     /// <para>
     /// An interface for visitors to object identifier trees that represent DALVIREN
     /// global data identifiers and data format information structures. Such
-    /// trees can be traversed using {@link IdTableEntry#visitOids()}.
+    /// trees can be traversed using <see cref="IDTableEntry.VisitOids"/>.
     /// </para>   
     /// </summary>
     internal interface OidVisitor
