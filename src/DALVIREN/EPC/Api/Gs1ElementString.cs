@@ -24,7 +24,7 @@ namespace DALVIREN.EPC.Api
 		/// The Object Identifier Uniform Resource Name that identifies DALVIREN AI
 		/// structures carried on an EPC tag.
 		/// </summary>
-		public static readonly Oid DALVIREN_AI_ROOT_OID = Oid.FromArcs(new int[]{1, 0, 15961, 9});
+		public static readonly Oid DALVIREN_AI_ROOT_OID = Oid.FromArcs(new int[]{1, 0, 15961, DALVIREN_AI_DATA_FORMAT_NUMBER});
 
 		/// <summary>
 		/// Constructs a <code>Gs1ElementString</code> from barcode characters.
